@@ -38,7 +38,11 @@ namespace Midano.Xdw2Pdf
             var extension = Path.GetExtension(_basePath)?.ToLower();
             if (extension == ".xdw")
             {
-                ConvertDocuworks();
+                if (!ConvertDocuworks())
+                {
+                    Console.Write("変換ファイルを開けません");
+                    return 4;
+                }
             }
             else if (extension == ".pdf")
             {
@@ -52,7 +56,7 @@ namespace Midano.Xdw2Pdf
             return 0;
         }
 
-        public static void ConvertDocuworks()
+        public static bool ConvertDocuworks()
         {
             var document = new XDW_DOCUMENT_HANDLE();
             var XDW_OPEN_MODE_EX = new XDW_OPEN_MODE_EX();
@@ -61,7 +65,7 @@ namespace Midano.Xdw2Pdf
             var ret = Xdwapi.XDW_OpenDocumentHandle(_basePath, ref document, XDW_OPEN_MODE_EX);
             if (ret < 0)
             {
-                return;
+                return false;
             }
             //ドキュワークス情報の取得
             var docInfo = new XDW_DOCUMENT_INFO();
@@ -122,6 +126,7 @@ namespace Midano.Xdw2Pdf
             //ドキュワークス解放
             Xdwapi.XDW_CloseDocumentHandle(document);
             Xdwapi.XDW_Finalize();
+            return true;
         }
 
         public static void PaginationPdf()

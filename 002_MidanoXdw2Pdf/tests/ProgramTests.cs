@@ -85,6 +85,13 @@ namespace Midano.Xdw2Pdf.Tests
             Assert.Equal(1, Program.Main(new[] { txt, "200", "extra" }));
             Assert.Equal(2, Program.Main(new[] { Path.Combine(_dir, "missing.xdw") }));
             Assert.Equal(3, Program.Main(new[] { txt }));
+
+            var locked = Path.Combine(_dir, "locked.xdw");
+            File.WriteAllText(locked, "locked");
+            using (new FileStream(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.Equal(4, Program.Main(new[] { locked }));
+            }
         }
     }
 }
