@@ -59,10 +59,10 @@ namespace Midano.Xdw2Pdf
         public static bool ConvertDocuworks()
         {
             var document = new XDW_DOCUMENT_HANDLE();
-            var XDW_OPEN_MODE_EX = new XDW_OPEN_MODE_EX();
-            XDW_OPEN_MODE_EX.Option = 1;
-            XDW_OPEN_MODE_EX.AuthMode = 1;
-            var ret = Xdwapi.XDW_OpenDocumentHandle(_basePath, ref document, XDW_OPEN_MODE_EX);
+            var openMode = new XDW_OPEN_MODE_EX();
+            openMode.Option = 1;
+            openMode.AuthMode = 1;
+            var ret = Xdwapi.XDW_OpenDocumentHandle(_basePath, ref document, openMode);
             if (ret < 0)
             {
                 return false;
@@ -103,20 +103,20 @@ namespace Midano.Xdw2Pdf
             if (numberPages > 1)
             {
                 var pdfFiles = pageFiles.ToArray();
-                using (var document2 = new PdfDocument())
+                using (var mergedDocument = new PdfDocument())
                 {
                     foreach (var file in pdfFiles)
                     {
                         PdfDocument pdf = PdfReader.Open(file, PdfDocumentOpenMode.Import);
                         foreach (PdfPage page in pdf.Pages)
                         {
-                            document2.AddPage(page);
+                            mergedDocument.AddPage(page);
                         }
                         pdf.Close();
                     }
                     var savePath = Path.Combine(_saveDir, $"{Path.GetFileNameWithoutExtension(_basePath)}.pdf");
-                    document2.Save(savePath);
-                    document2.Close();
+                    mergedDocument.Save(savePath);
+                    mergedDocument.Close();
                 }
                 foreach (var file in pdfFiles)
                 {
@@ -135,12 +135,12 @@ namespace Midano.Xdw2Pdf
             var pageNum = 1;
             foreach (var page in doc.Pages)
             {
-                using (var d = new PdfDocument())
+                using (var pageDocument = new PdfDocument())
                 {
-                    d.AddPage(page);
+                    pageDocument.AddPage(page);
                     var saveFile = Path.Combine(_saveDir, $"{pageNum:000}_{Path.GetFileNameWithoutExtension(_basePath)}.pdf");
-                    d.Save(saveFile);
-                    d.Close();
+                    pageDocument.Save(saveFile);
+                    pageDocument.Close();
                     Console.WriteLine("Pagination:" + Path.GetFileNameWithoutExtension(saveFile));
                 }
                 pageNum++;
