@@ -73,7 +73,7 @@ namespace Midano.SmartRead.Bankbook
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void Save_Click(object sender, RoutedEventArgs e)
         {
             if (string.IsNullOrEmpty(SaveDir.Text))
             {
@@ -158,7 +158,7 @@ namespace Midano.SmartRead.Bankbook
             }
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void Survey_Click(object sender, RoutedEventArgs e)
         {
             //アンケートフォーム
             Process.Start("https://forms.office.com/r/SURVEY_FORM_ID");
