@@ -33,7 +33,7 @@ namespace Midano.Xdw2Pdf
                 Console.Write("変換ファイルが存在しません");
                 return 2;
             }
-            _dpi = args.Length >= 2 == true ? int.Parse(args[1]) : 200;
+            _dpi = args.Length >= 2 ? int.Parse(args[1]) : 200;
             _saveDir = Path.GetDirectoryName(_basePath);
             var extension = Path.GetExtension(_basePath)?.ToLower();
             if (extension == ".xdw")
@@ -102,10 +102,9 @@ namespace Midano.Xdw2Pdf
             //ページ別PDFを結合
             if (numberPages > 1)
             {
-                var pdfFiles = pageFiles.ToArray();
                 using (var mergedDocument = new PdfDocument())
                 {
-                    foreach (var file in pdfFiles)
+                    foreach (var file in pageFiles)
                     {
                         PdfDocument pdf = PdfReader.Open(file, PdfDocumentOpenMode.Import);
                         foreach (PdfPage page in pdf.Pages)
@@ -118,7 +117,7 @@ namespace Midano.Xdw2Pdf
                     mergedDocument.Save(savePath);
                     mergedDocument.Close();
                 }
-                foreach (var file in pdfFiles)
+                foreach (var file in pageFiles)
                 {
                     File.Delete(file);
                 }
